@@ -15,7 +15,11 @@ namespace SimpleCMS
 			//データファイルがあれば読み込み、なければ列を作る
 			if (File.Exists(util.FILE_NAME_CONTENTS_DATA))
 			{
-				util.ReadCSV(dt, true, util.FILE_NAME_CONTENTS_DATA, ",", true);
+				//読み込めなければ、残りの行を消さないよう保存せずに終わる
+				if (!util.ReadCSV(dt, true, util.FILE_NAME_CONTENTS_DATA, ",", true))
+				{
+					return;
+				}
 			}
 			else
 			{

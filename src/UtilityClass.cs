@@ -99,7 +99,8 @@ namespace SimpleCMS
 		}
 
 		//CSVを読み込み
-		public void ReadCSV(DataTable dt, bool hasHeader, string fileName, string separator, bool quote)
+		//戻り値…最後まで読めたらtrue、エラーならfalse
+		public bool ReadCSV(DataTable dt, bool hasHeader, string fileName, string separator, bool quote)
 		{
 			
 			// Reads with Encoding.Default, not the encoding passed to SaveToCSV; files saved in
@@ -160,16 +161,21 @@ namespace SimpleCMS
 					{
 						// Assumes each later record has at least as many fields as the first line;
 						// a shorter record throws IndexOutOfRangeException, caught below, leaving
-						// rows already read in the table.
+						// rows already read in the table and returning false.
 						NewRow[i] = fields[i];
 					}
 					dt.Rows.Add(NewRow);
 				}
+
+				//最後まで読めた
+				return true;
 			}
 			catch (Exception e)
 			{
 				//エラーメッセージ用
 				ShowErr(e.Message);
+				//読み込み失敗を呼び出し元に返す
+				return false;
 			}
 			finally
 			{

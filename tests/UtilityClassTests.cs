@@ -11,6 +11,8 @@ namespace SimpleCMS
 	{
 		private readonly string file = Path.GetTempFileName();
 		private readonly UtilityClass util = new UtilityClass();
+		//ReadCSVの戻り値
+		private bool read;
 
 		//テスト用ファイルを消す
 		public void Dispose()
@@ -28,7 +30,7 @@ namespace SimpleCMS
 			return dt;
 		}
 
-		//ReadCSVで読み込み、エラーボックスが開いたら見出しを取って閉じる
+		//ReadCSVで読み込み（戻り値はreadに）、エラーボックスが開いたら見出しを取って閉じる
 		private string ReadCSVClosingBox(DataTable dt, bool hasHeader)
 		{
 			string caption = null;
@@ -43,7 +45,7 @@ namespace SimpleCMS
 				}
 			};
 			timer.Start();
-			util.ReadCSV(dt, hasHeader, file, ",", true);
+			read = util.ReadCSV(dt, hasHeader, file, ",", true);
 			timer.Stop();
 			return caption;
 		}
@@ -68,6 +70,7 @@ namespace SimpleCMS
 			//ヘッダ有り：1行目は列名
 			DataTable dt = new DataTable();
 			Assert.Null(ReadCSVClosingBox(dt, true));
+			Assert.True(read);
 			Assert.Equal(util.COL_EXT, dt.Columns[1].ColumnName);
 			Assert.Single(dt.Rows);
 			Assert.Equal("q\"y,z", dt.Rows[0][util.COL_EXT]);
@@ -87,6 +90,7 @@ namespace SimpleCMS
 			DataTable dt = new DataTable();
 
 			Assert.Equal("エラー", ReadCSVClosingBox(dt, true));
+			Assert.False(read);
 			Assert.Single(dt.Rows);
 			Assert.Equal("y", dt.Rows[0]["b"]);
 		}
