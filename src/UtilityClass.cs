@@ -118,7 +118,7 @@ namespace SimpleCMS
 					string[] fields = csv.ReadFields();
 
 					//ファイルから取得したフィールド数を取得
-					int fieldCount = fields.Length; ;
+					int fieldCount = fields.Length;
 
 					//フィールド行が有る場合、列名を埋めていく
 					if (hasHeader)
